@@ -41,7 +41,7 @@ public class SuperAttackAbility : ActiveAbility
 
 		// Nothing happens unless endurance pays enduranceCost; the 10-second cooldown starts only
 		// on success.
-		if (endurance.Change(enduranceCost))
+		if (endurance.Change(-enduranceCost))
 		{
 			if (playerAbility)
 			{

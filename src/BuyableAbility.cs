@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BuyableAbility : MonoBehaviour
+{
+    public Ability ability;
+    public bool bought;
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class EatAbility : ActiveAbility
+{
+    public Food food;
+
+    /// <summary>
+    /// An item tagged "food" becomes an activator.
+    /// </summary>
+    public override bool CheckItem(GameObject item)
+    {
+        if (!item.CompareTag("food"))
+            return false;
+        AddActivator(item);
+        return true;
+    }
+}

@@ -1,0 +1,9 @@
+public enum TaskType
+{
+    MoveFemaleToHome,
+    MakeAChild,
+    GrowAChild,
+    KillPeacefulAnimal,
+    KillPredator,
+    KillBoss
+}
