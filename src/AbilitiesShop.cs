@@ -150,13 +150,13 @@ public class AbilitiesShop : ShopPanel
 
         foreach (var abilityItem in upgradableAbilities)
         {
-            int saveLevel = PlayerPrefs.GetInt(AbilityName(abilityItem.ability, selectedSkin) + "_level", 0);
-
             if (abilityItem.ability == null)
             {
                 // Awake is called again to resolve the ability when it is still unset.
                 abilityItem.Awake();
             }
+
+            int saveLevel = PlayerPrefs.GetInt(AbilityName(abilityItem.ability, selectedSkin) + "_level", 0);
 
             if (abilityItem.ability)
             {

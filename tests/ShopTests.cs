@@ -59,6 +59,8 @@ public class ShopTests : SceneTest
         shop.baseUpgrade = true;
         SkinsShop.Instance.selectedSkin = 1;
         PlayerPrefs.SetInt("Ability_Health_skin1_level", 2);
+        // An unset ability is resolved again before its saved level is read.
+        Item("Health").ability = null;
 
         shop.OnOpen();
 
