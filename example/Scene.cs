@@ -58,6 +58,7 @@ public static class Scene
         fly.rotateToGround = true;
         fly.rotateZ = true;
         fly.moveSpeed = 5;
+        fly.moveSound = new AudioClip();
 
         var sprint = Add<SprintAbility>(player);
         sprint.perLevelSpeedMultipliers = new[] { 1.5f, 1.75f, 2f, 2.25f };

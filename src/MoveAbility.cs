@@ -75,7 +75,7 @@ public class MoveAbility : PassiveAbility
                 {
                     animal.audioSource.clip = moveSound;
                     animal.audioSource.volume = 10;
-                    animal.audioSource.UnPause();
+                    animal.audioSource.Play();
                 }
             }
             else if (velocity < 0.3f)
@@ -113,7 +113,7 @@ public class MoveAbility : PassiveAbility
         {
             val = Mathf.Lerp(animal.animator.GetFloat("moveForward") -
             (Mathf.Abs(moveDirection.x) > 0.3f ? 0.3f : 0f),
-                flyAbility.flyForward ? 1f : 0f * speedMultiplyer +
+                (flyAbility.flyForward ? 1f : 0f) * speedMultiplyer +
                 moveDirection.z, Time.deltaTime * 12);
         }
         else

@@ -457,6 +457,7 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         bool playing;
+        bool paused;
 
         public bool isPlaying => playing;
 
@@ -464,9 +465,19 @@ namespace UnityEngine
         {
         }
 
-        public void Pause() => playing = false;
+        public void Play() => playing = clip;
 
-        public void UnPause() => playing = clip;
+        public void Pause()
+        {
+            paused = playing;
+            playing = false;
+        }
+
+        public void UnPause()
+        {
+            playing = paused;
+            paused = false;
+        }
     }
 
     public class AudioClip : Object

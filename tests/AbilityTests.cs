@@ -161,6 +161,7 @@ public class AbilityTests : SceneTest
         Play("stick 0 1", "wait 1");
         Assert.InRange(player.transform.position.z, 4f, 5f);
         Assert.True(player.animator.GetFloat("moveForward") > 0);
+        Assert.True(player.audioSource.isPlaying);
 
         Play("stick 0 -1", "wait 0.2", "place Player 0 0 0", "wait 1");
         Assert.InRange(player.transform.position.z, -1.55f, -1.45f);
