@@ -82,7 +82,7 @@ public class MakeChildAbility : ActiveAbility
         // Allies flagged iFuckedWithYou and allies that are children are removed from the shared
         // list for good, so neither can be picked as the mother.
         getAllysAbility.allies.RemoveAll(o => o.iFuckedWithYou || o.GetAbility<ChildAbility>() != null);
-        var item = getAllysAbility.allies.RandomItem();
+        var item = getAllysAbility.allies.FindAll(o => o.gameObject.activeSelf).RandomItem();
 
         if (item == null || home == null)
         {

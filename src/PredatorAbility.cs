@@ -73,6 +73,8 @@ public class PredatorAbility : PassiveAbility
                     food.tag = "food";
                     eatAbility.food = Food.Check(item);
                     eatAbility.CheckItem(item);
+                    if (grabAbility != null)
+                        grabAbility.CheckItem(item);
                     // A target that is already dead is offered at once and never added to the
                     // list.
                     return true;

@@ -47,7 +47,7 @@ public class WaterStat : StatAbility
 					statBar.gameObject.SetActive(false);
 				}
 			}
-			else if (breathParticles != null)
+			else if (breathParticles != null && !breathParticles.activeSelf)
 			{
 				StartCoroutine(breath());
 			}
