@@ -457,7 +457,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         bool playing;
-        bool paused;
 
         public bool isPlaying => playing;
 
@@ -467,17 +466,7 @@ namespace UnityEngine
 
         public void Play() => playing = clip;
 
-        public void Pause()
-        {
-            paused = playing;
-            playing = false;
-        }
-
-        public void UnPause()
-        {
-            playing = paused;
-            paused = false;
-        }
+        public void Pause() => playing = false;
     }
 
     public class AudioClip : Object
