@@ -124,8 +124,7 @@ public class AbilitiesShop : ShopPanel
         {
             Debug.LogError("В магазине лишняя абилка!");
         }
-        string abilityName = "Ability_" + ability.GetType().FullName + "_skin" + skin;
-		return abilityName;
+        return "Ability_" + ability.GetType().FullName + "_skin" + skin;
 	}
 
 	void LoadPlayerPrefs()

@@ -201,8 +201,7 @@ public class AgesShop : ShopPanel
 	{
 		foreach (var ability in Player.Instance.abilities)
 		{
-			var a = ability.GetType().FullName;
-			if(string.Equals(a, customizeName))
+			if(string.Equals(ability.GetType().FullName, customizeName))
 			{
 				ageAbility = ability as AgeAbility;
 				break;

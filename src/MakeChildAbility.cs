@@ -265,7 +265,7 @@ public class MakeChildAbility : ActiveAbility
     {
         // Each child spawns within 1 unit of the player and 0.1 up. Its home is whatever Act last
         // set, so it is null before the first birth.
-        var gameObject = (GameObject)Instantiate(
+        var gameObject = Instantiate(
             GamePrefabs.Instance.childBot,
             animal.transform.position.RandomizeXZ(1f) + Vector3.up * 0.1f,
             Quaternion.identity);

@@ -69,8 +69,7 @@ public class PredatorAbility : PassiveAbility
             {
                 if (health.Value == 0)
                 {
-                    var food = animalA;
-                    food.tag = "food";
+                    animalA.tag = "food";
                     eatAbility.food = Food.Check(item);
                     eatAbility.CheckItem(item);
                     if (grabAbility != null)
