@@ -10,7 +10,7 @@ public class MoveAbility : PassiveAbility
     public Vector3 moveDirection = Vector3.zero;
     public float speedMultiplyer = 1;
     public bool rotateToGround;
-    protected Vector3 km;
+    protected Vector3 moveVelocity;
     public LayerMask layerMask;
     public float moveSpeed = 1;
     public float rotateSpeed = 90;
@@ -37,11 +37,11 @@ public class MoveAbility : PassiveAbility
             if (Physics.Raycast(ray, out hit, 10, layerMask, QueryTriggerInteraction.Ignore))
             {
                 var tempUp = Vector3.Lerp(animal.transform.up, hit.normal, Time.deltaTime * 8);
-                var tempForwardB = Vector3.Lerp(animal.transform.forward, Vector3.Cross(animal.transform.right, hit.normal), Time.deltaTime * 8);
+                var tempForward = Vector3.Lerp(animal.transform.forward, Vector3.Cross(animal.transform.right, hit.normal), Time.deltaTime * 8);
                 // Capping forward.y limits how steeply the nose can point upward.
-                if (tempForwardB.y > maxUpCoefficient)
-                    tempForwardB.y = maxUpCoefficient;
-                animal.transform.LookAt(animal.transform.position + tempForwardB, tempUp);
+                if (tempForward.y > maxUpCoefficient)
+                    tempForward.y = maxUpCoefficient;
+                animal.transform.LookAt(animal.transform.position + tempForward, tempUp);
                 animal.transform.eulerAngles = animal.transform.eulerAngles.XY();
             }
             else
@@ -52,10 +52,10 @@ public class MoveAbility : PassiveAbility
                 if (Physics.Raycast(ray, out hit, 100, layerMask, QueryTriggerInteraction.Ignore))
                 {
                     var tempUp = Vector3.Lerp(animal.transform.up, hit.normal, Time.deltaTime * 8);
-                    var tempForwardB = Vector3.Lerp(animal.transform.forward, Vector3.Cross(animal.transform.right, hit.normal), Time.deltaTime * 8);
-                    if (tempForwardB.y > maxUpCoefficient)
-                        tempForwardB.y = maxUpCoefficient;
-                    animal.transform.LookAt(animal.transform.position + tempForwardB, tempUp);
+                    var tempForward = Vector3.Lerp(animal.transform.forward, Vector3.Cross(animal.transform.right, hit.normal), Time.deltaTime * 8);
+                    if (tempForward.y > maxUpCoefficient)
+                        tempForward.y = maxUpCoefficient;
+                    animal.transform.LookAt(animal.transform.position + tempForward, tempUp);
                     animal.transform.eulerAngles = animal.transform.eulerAngles.XY();
                 }
             }
@@ -134,17 +134,17 @@ public class MoveAbility : PassiveAbility
     protected virtual void Move()
     {
         var c = 1f;
-        var tempUp = animal.transform.forward;
+        var forward = animal.transform.forward;
         // Speed is cut only when facing uphill: c = 1 - tilt/90. A 30° tilt from vertical gives c
         // ≈ 0.67, and 90° gives 0.
-        if (tempUp.y > 0)
+        if (forward.y > 0)
         {
             c = 1f - (Vector3.Angle(Vector3.up, animal.transform.up) / 90f);
         }
-        km = animal.transform.forward.XZ().normalized * moveDirection.z * moveSpeed * speedMultiplyer * c;
+        moveVelocity = animal.transform.forward.XZ().normalized * moveDirection.z * moveSpeed * speedMultiplyer * c;
 
         // Only the horizontal velocity is replaced. The rigidbody's existing Y() part is kept.
-        animal.rb.velocity = km + animal.rb.velocity.Y();
+        animal.rb.velocity = moveVelocity + animal.rb.velocity.Y();
         animal.transform.eulerAngles += Vector3.up * moveDirection.x * rotateSpeed * refreshTime;
     }
 
