@@ -90,7 +90,7 @@ public class SleepAbility : ActiveAbility
         yield return new WaitForSeconds(1.5f);
 
         Time.timeScale = 0;
-        UIController.Instance.ShowProgressBar(sleepSprite, 0, 1, 5, true);
+        UIController.Instance.ShowProgressBar(sleepSprite, 0, 1, sleepTime, true);
         // With timeScale at 0 a WaitForSeconds would never finish, so real time is polled instead,
         // giving 6 seconds.
         float startTime = Time.realtimeSinceStartup;
